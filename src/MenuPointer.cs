@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MenuPointer : MonoBehaviour
+    {
+    public string menu;
+
+    public void Select()
+        {
+        GUI.instance.MenuSelect(menu);
+        }
+    }
