@@ -1,0 +1,1 @@
+{"name":"friend01","point":12.5}|{"name":"friend02","point":-2.5}|{"name":"ว่าง","point":0}

@@ -1,0 +1,1 @@
+{"username":"ยังไม่ได้สร้าง","point":126.5,"total_view_ads":13,"total_invite":2,"max_invite":5,"rank":2,"current_exp":10,"next_exp":50,"today_google_ads":37,"next_ads":300,"user_state":"actived","wallet":"","can_login":"yes","trade_free":1,"server_load":1}

@@ -1,0 +1,1 @@
+{"uid":7,"token":"a1b2c3d4","email":"user@example.com"}

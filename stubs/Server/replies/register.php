@@ -1,0 +1,1 @@
+{"uid":8,"token":"e5f6a7b8","email":"new@example.com"}
