@@ -149,8 +149,8 @@ public class MyDownline : MonoBehaviour
             mSymbol = "- ";
             }
 
-        // A negative value keeps its own minus, so -2.5 becomes "- -2.50".
-        string nPoint = mSymbol + point.ToString("F2");
+        // The sign is stripped and replaced with the prefix, so -2.5 becomes "- 2.50".
+        string nPoint = mSymbol + point.ToString("F2").Replace("-", string.Empty);
         return nPoint;
         }
 

@@ -84,13 +84,14 @@ public class Withdraw : MonoBehaviour
         string mData = www.text;
         print(www.text);
 
-        // An empty reply shows the empty-list panel. No branch hides that panel again.
+        // An empty reply shows the empty-list panel; a reply with rows hides it again.
         if(www.text == string.Empty)
         {
             noWithdraw.SetActive(true);
         }
         else
         {
+            noWithdraw.SetActive(false);
             // Records are separated by '|', and each one is a single JSON object.
             string[] mArray = mData.Split("|"[0]);
 
