@@ -7,6 +7,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.WebSockets;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -15,6 +16,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 public class GameServer
@@ -53,9 +55,12 @@ public class GameServer
     async Task Answer(HttpContext context)
     {
         HttpRequest request = context.Request;
-        Dictionary<string, string> form = request.HasFormContentType
-            ? (await request.ReadFormAsync()).ToDictionary(f => f.Key, f => f.Value.ToString())
-            : new Dictionary<string, string>();
+        Dictionary<string, string> form = new Dictionary<string, string>();
+        foreach (string field in (await new StreamReader(request.Body).ReadToEndAsync()).Split('&', StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] pair = field.Split('=', 2);
+            form[WebUtility.UrlDecode(pair[0])] = pair.Length > 1 ? WebUtility.UrlDecode(pair[1]) : string.Empty;
+        }
         string path = request.Path.Value;
         string name = request.Query.ContainsKey("type") ? request.Query["type"].ToString() : path.Substring(path.LastIndexOf('/') + 1);
         requests.Enqueue(new Request(request.Method, path + request.QueryString, form));
