@@ -41,6 +41,7 @@ namespace SocketIO
 
         void OnDestroy()
         {
+            handlers.Clear();
             socket.DisconnectAsync();
         }
 
