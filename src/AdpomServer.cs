@@ -40,7 +40,7 @@ public class AdpomServer : MonoBehaviour
 		private void JoinRoom()
 		{
 			Dictionary<string,string> data = new Dictionary<string,string>();
-			data["uid"] = "277";
+			data["uid"] = PlayerPrefs.GetInt("UID").ToString();
 			data["position"] = "0" + "," + "0" + "," + "0";
 			socketIO.Emit("PLAY",new JSONObject(data));
 		}

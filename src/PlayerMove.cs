@@ -21,6 +21,7 @@ public class PlayerMove : MonoBehaviour
    {
        MoveVector = PoolInput();
        Move();
+       UpdatePosition();
    }
 
    private void UpdatePosition()
