@@ -42,7 +42,8 @@ namespace SocketIO
         void OnDestroy()
         {
             handlers.Clear();
-            socket.DisconnectAsync();
+            sending = sending.ContinueWith(_ => socket.DisconnectAsync()).Unwrap();
+            sending.Wait(1000);
         }
 
         public void On(string ev, Action<SocketIOEvent> callback)
