@@ -493,7 +493,7 @@ public class AppTests : Stage
     public void ChatSendsAndReceivesThroughTheServer()
     {
         ConcurrentQueue<string> heard = new ConcurrentQueue<string>();
-        using SocketIOClient.SocketIO peer = Peer(heard);
+        SocketIOClient.SocketIO peer = Peer(heard);
         App();
         Do("GUI.MenuSelect chat", "ChatRoom.mes = hello", "ChatRoom.SendMes");
         Until(() => heard.Any());
@@ -516,7 +516,7 @@ public class AppTests : Stage
     public void MutedUserStillSeesOwnLinesButSendsNothing()
     {
         ConcurrentQueue<string> heard = new ConcurrentQueue<string>();
-        using SocketIOClient.SocketIO peer = Peer(heard);
+        SocketIOClient.SocketIO peer = Peer(heard);
         App();
         Do("GUI.MenuSelect chat", "ChatRoom.mes = hello", "ChatRoom.SendMes");
         Until(() => heard.Any());

@@ -18,6 +18,7 @@ public abstract class Stage : IDisposable
 {
     protected static readonly GameServer server = StartServer();
     readonly Dictionary<string, string> replies = new Dictionary<string, string>(server.replies);
+    readonly List<SocketIOClient.SocketIO> peers = new List<SocketIOClient.SocketIO>();
 
     protected Stage()
     {
@@ -29,6 +30,10 @@ public abstract class Stage : IDisposable
     public void Dispose()
     {
         Engine.Clear();
+        foreach (SocketIOClient.SocketIO peer in peers)
+        {
+            peer.DisconnectAsync().Wait();
+        }
         server.replies.Clear();
         foreach (KeyValuePair<string, string> reply in replies)
         {
@@ -83,7 +88,7 @@ public abstract class Stage : IDisposable
     }
 
     /// <summary>A plain socket.io client of the stand-in server, recording what it receives.</summary>
-    protected static SocketIOClient.SocketIO Peer(ConcurrentQueue<string> received)
+    protected SocketIOClient.SocketIO Peer(ConcurrentQueue<string> received)
     {
         SocketIOClient.SocketIO peer = new SocketIOClient.SocketIO(new Uri("http://127.0.0.1:" + server.port), new SocketIOOptions { Transport = TransportProtocol.WebSocket });
         peer.OnAny((name, context) =>
@@ -92,6 +97,7 @@ public abstract class Stage : IDisposable
             return Task.CompletedTask;
         });
         peer.ConnectAsync().Wait();
+        peers.Add(peer);
         return peer;
     }
 
