@@ -300,7 +300,7 @@ namespace UnityEngine
         }
 
         /// <summary>Queues work from any thread for the end of the next frame.</summary>
-        public static void Post(Action action)
+        internal static void Post(Action action)
         {
             posted.Enqueue(action);
         }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's camera, 2D rendering and 2D physics: each fixed step a rigidbody's forces and
-// drag change its velocity and move it, and a collider overlapping another (circles of radius times
+// drag change its velocity and move it, and a collider overlapping another (circles of half their
 // scale) calls OnTriggerStay2D on the scripts of the object that has the rigidbody.
 using System.Linq;
 
@@ -22,15 +22,13 @@ namespace UnityEngine
 
     public class Collider2D : Component
     {
-        public float radius = 0.5f;
-
-        internal float size { get { return radius * transform.localScale.x; } }
+        internal float size { get { return 0.5f * transform.localScale.x; } }
     }
 
     public class Rigidbody2D : Component
     {
         public float drag;
-        public Vector2 velocity;
+        Vector2 velocity;
         Vector2 force;
 
         public void AddForce(Vector2 force)

@@ -72,7 +72,7 @@ namespace SocketIO
             {
                 foreach (Action<SocketIOEvent> callback in callbacks)
                 {
-                    callback(new SocketIOEvent { name = name, data = data });
+                    callback(new SocketIOEvent { data = data });
                 }
             }
         }
@@ -80,7 +80,6 @@ namespace SocketIO
 
     public class SocketIOEvent
     {
-        public string name;
         public JSONObject data;
     }
 
