@@ -12,7 +12,7 @@ public class AppTests : Stage
     public void StartUpCheckOpensStartPanelWithServerSettings()
     {
         string screen = App(false);
-        Assert.True(Asked("config.json"));
+        Assert.NotEqual(0, Asked("config.json"));
         Assert.Contains("+ startPanel", screen);
         Assert.False(GUI.instance.configPanel.activeSelf);
         Assert.Contains("announcerPanel/announcerText text: ยินดีต้อนรับสู่เวอร์ชันใหม่", screen);
@@ -74,11 +74,11 @@ public class AppTests : Stage
     public void StoredTokenIsCheckedAndClearedWhenRefused()
     {
         Assert.Contains("+ mainPanel", App());
-        Assert.False(Asked("start_chk"));
+        Assert.Equal(0, Asked("start_chk"));
         server.replies["check_user_save_data"] = "fail";
         App();
         Assert.Equal(string.Empty, PlayerPrefs.GetString("TOKEN"));
-        Assert.True(Asked("start_chk"));
+        Assert.NotEqual(0, Asked("start_chk"));
         Assert.False(GUI.instance.mainPanel.activeSelf);
     }
 
@@ -87,7 +87,7 @@ public class AppTests : Stage
     {
         App(false);
         Assert.Contains("+ startPanel/repassPanel", Do("Login.GoToRePassword", "ForgotPassword.RequestNewPassword"));
-        Assert.False(Asked("forgot_password.php"));
+        Assert.Equal(0, Asked("forgot_password.php"));
         string screen = Do("ForgotPassword.email = user@example.com", "ForgotPassword.RequestNewPassword");
         Assert.Equal("user@example.com", Sent("forgot_password.php")["email"]);
         Assert.Contains("alertPanel/detail text: รหัสใหม่ส่งไปทางอีเมล์ของคุณเรียบร้อย", screen);
@@ -205,7 +205,7 @@ public class AppTests : Stage
             answer.GetComponentInChildren<Text>().text = "?";
         }
         Do(Answer(false).name + "/Answer.AnswerAds");
-        Assert.False(Asked("get_point.php"));
+        Assert.Equal(0, Asked("get_point.php"));
         string[] sum = ViewAds.instance.titleText.text.Split(' ');
         int result = int.Parse(sum[0]) + (sum[1] == "+" ? 1 : -1) * int.Parse(sum[2]);
         Assert.Equal(result.ToString(), Answer(true).GetComponentInChildren<Text>().text);
@@ -235,7 +235,7 @@ public class AppTests : Stage
     {
         App();
         Do("pause");
-        Assert.False(Asked("refresh_ads_time"));
+        Assert.Equal(0, Asked("refresh_ads_time"));
         Assert.Contains("video/timePanel/time text: 02:00", Do("resume", "wait 1"));
     }
 
@@ -244,7 +244,7 @@ public class AppTests : Stage
     {
         App();
         string screen = Do("ViewAdsGoogle.ViewAdsGoogleNow");
-        Assert.True(Asked("google_ads"));
+        Assert.NotEqual(0, Asked("google_ads"));
         Assert.Contains("header/point text: 126.00", screen);
         Assert.Contains("dailyAds/unit text: 38/100", screen);
         Assert.Contains("+ " + home + "dailyAds/hideBox", screen);
@@ -264,8 +264,8 @@ public class AppTests : Stage
         Assert.Contains("dailyAds/title text: เช็คชื่อ\n", App().Replace("\r", ""));
         server.replies["start.php"] = start.Replace("\"today_google_ads\":37", "\"today_google_ads\":100").Replace("\"yes\"", "\"no\"");
         string screen = Do("ViewAdsGoogle.ViewAdsGoogleNow");
-        Assert.True(Asked("daily_login"));
-        Assert.False(Asked("google_ads"));
+        Assert.NotEqual(0, Asked("daily_login"));
+        Assert.Equal(0, Asked("google_ads"));
         Assert.Contains("alertPanel/detail text: เช็คชื่อเรียบร้อยแล้ว", screen);
         Assert.Contains("dailyAds/title text: เช็คชื่อแล้ว", screen);
         Assert.False(ViewAdsGoogle.instance.googleAdsButton.interactable);
@@ -331,7 +331,7 @@ public class AppTests : Stage
         string screen = Do("MyDownline.username = NewName", "MyDownline.OnType", "MyDownline.CheckUsername");
         Assert.Equal("newname", Sent("create_username")["username"]);
         Assert.Contains("alertPanel/detail text: " + message, screen);
-        Assert.Equal(homeRequests, server.requests.Count(r => r.path.EndsWith("start.php")));
+        Assert.Equal(homeRequests, Asked("start.php"));
     }
 
     [Theory]
@@ -342,7 +342,7 @@ public class AppTests : Stage
         server.replies["increase_max_invite"] = reply;
         App();
         Assert.Contains("alertPanel/detail text: " + message, Do("GUI.MenuSelect downline", "MyDownline.IncreaseMaxInvite"));
-        Assert.Equal(homeRequests, server.requests.Count(r => r.path.EndsWith("start.php")));
+        Assert.Equal(homeRequests, Asked("start.php"));
     }
 
     [Fact]
@@ -366,7 +366,7 @@ public class AppTests : Stage
         Assert.Equal("true_wallet_100", Sent("request_withdraw.php")["item"]);
         Assert.Contains("- mainPanel/withdrawConfirmPanel", screen);
         Assert.Contains("alertPanel/title text: ผ่าน", screen);
-        Assert.Equal(2, server.requests.Count(r => r.path.EndsWith("start.php")));
+        Assert.Equal(2, Asked("start.php"));
     }
 
     [Theory]
@@ -441,7 +441,7 @@ public class AppTests : Stage
         App();
         Do("GUI.MenuSelect settings");
         Assert.Contains("confirmWallet/label text: ใส่เบอร์ให้ถูกต้อง!", Do("Settings.walletNumber = 08123", "Settings.CheckWalletNumber"));
-        Assert.False(Asked("check_wallet"));
+        Assert.Equal(0, Asked("check_wallet"));
         server.replies["check_wallet"] = "used";
         Assert.Contains("confirmWallet/label text: มีผู้ใช้งานเบอร์นี้แล้ว!", Do("Settings.walletNumber = 0812345678", "Settings.CheckWalletNumber"));
         server.replies["check_wallet"] = "pass";

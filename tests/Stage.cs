@@ -72,9 +72,10 @@ public abstract class Stage : IDisposable
         return server.requests.Last(r => r.path.EndsWith(name)).form;
     }
 
-    protected static bool Asked(string name)
+    /// <summary>How many requests whose path ends with name the server received.</summary>
+    protected static int Asked(string name)
     {
-        return server.requests.Any(r => r.path.EndsWith(name));
+        return server.requests.Count(r => r.path.EndsWith(name));
     }
 
     /// <summary>Runs frames until done holds, for at most ten seconds.</summary>
