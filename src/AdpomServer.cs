@@ -59,7 +59,10 @@ public class AdpomServer : MonoBehaviour
 		{
 
 			GameObject find =  GameObject.Find(JsonToString(obj.data.GetField("uid").ToString(),"\""));
-			find.transform.position =  JsonToVecter3(JsonToString(obj.data.GetField("position").ToString(),"\""));
+			// A player not on screen yet, or gone already, has nothing to move.
+			if (find != null) {
+				find.transform.position =  JsonToVecter3(JsonToString(obj.data.GetField("position").ToString(),"\""));
+			}
 
 		}
 

@@ -29,6 +29,18 @@ public class GameTests : Stage
         Until(() => GameObject.Find("9").transform.position.x == 5);
         peer.DisconnectAsync().Wait();
         Until(() => GameObject.Find("9") == null);
+
+        // A move that comes in the frame its player appears, before the player has its name.
+        TextWriter console = Console.Error;
+        StringWriter errors = new StringWriter();
+        Console.SetError(errors);
+        SocketIOClient.SocketIO late = Peer(heard);
+        Emit(late, "PLAY", "uid", "10", "position", "1,1");
+        Emit(late, "MOVE", "position", "2,2");
+        Thread.Sleep(300);
+        Until(() => GameObject.Find("10") != null);
+        Console.SetError(console);
+        Assert.DoesNotContain("Exception", errors.ToString());
     }
 
     [Fact]
