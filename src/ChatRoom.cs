@@ -244,8 +244,10 @@ public class ChatRoom : MonoBehaviour {
 
 		if (message.StartsWith ("!mute:")) {
 			string intMute = message.Replace ("!mute:", string.Empty);
-			int playerMuteUID = int.Parse (intMute);
-			if (playerMuteUID == PlayerPrefs.GetInt("UID")) {
+			int playerMuteUID;
+			int.TryParse (intMute, out playerMuteUID);
+			// Only an admin's mute counts.
+			if (playerMuteUID == PlayerPrefs.GetInt("UID") && title == "admin") {
 				PlayerPrefs.SetString ("Mute", "yes");
 			}
 		} else {
@@ -255,14 +257,11 @@ public class ChatRoom : MonoBehaviour {
 
 	public void CreateBox (int uid, int rank, string title, string username, string message,string channel)
 		{
-		string filterMes = string.Empty;
+		string filterMes = message;
 		string[] inappropriateWord = {"ควย","เหี้ย","หี","เงี่ยน","สัส","พ่อตาย","เย็ด","แม่ตาย","พ่อมึงตาย","แม่มึงตาย","ค.ว.ย","กู","มึง","อิดอก","อิห่า","อีดอก","อีห่า","kuy","คุวย" };
 		for (int i = 0; i < inappropriateWord.Length; i++) {
-			if (message.Contains (inappropriateWord [i])) {
-				filterMes = message.Replace (inappropriateWord [i], "***");
-				break;
-			} else {
-				filterMes = message;
+			if (filterMes.Contains (inappropriateWord [i])) {
+				filterMes = filterMes.Replace (inappropriateWord [i], "***");
 			}
 		}
 		string patternName = @"(\@\w+[\S]+)";
@@ -273,7 +272,7 @@ public class ChatRoom : MonoBehaviour {
 			emoPanel.SetActive (false);
 			foreach (Match findName in rePatternName.Matches(filterMes)) {
 				string color = "<color=#7289daFF>" + findName.Value + "</color>";
-				string quoteFullText = filterMes.Replace (findName.Value, color);
+				string quoteFullText = userText.text.Replace (findName.Value, color);
 				userText.text = quoteFullText;
 				emoPanel.SetActive (false);
 			}

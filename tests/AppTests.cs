@@ -498,12 +498,14 @@ public class AppTests : Stage
         Do("GUI.MenuSelect chat", "ChatRoom.mes = hello", "ChatRoom.SendMes");
         Until(() => heard.Any());
         Assert.Contains("{\"uid\":\"7\",\"rank\":\"2\",\"title\":\"normal_user\",\"name\":\"uid7\",\"message\":\"hello\",\"channel\":\"all\"}", heard.Single());
-        Emit(peer, "Chat", "uid", "9", "rank", "3", "title", "normal_user", "name", "bob", "message", "hi @uid7 กู", "channel", "all");
+        Emit(peer, "Chat", "uid", "9", "rank", "3", "title", "normal_user", "name", "bob", "message", "!mute:7", "channel", "all");
+        Emit(peer, "Chat", "uid", "9", "rank", "3", "title", "normal_user", "name", "bob", "message", "hi @uid7 กู มึง", "channel", "all");
         Until(() => GameObject.Find("line2") != null);
         Transform line = GameObject.Find("line2").transform;
         Assert.Equal("bob", line.GetChild(1).GetComponent<Text>().text);
         Assert.Equal(ChatRoom.instance.userRankColor[2], line.GetChild(1).GetComponent<Text>().color);
-        Assert.Equal("hi <color=#7289daFF>@uid7</color> ***", line.GetChild(3).GetComponent<Text>().text);
+        Assert.Equal("hi <color=#7289daFF>@uid7</color> *** ***", line.GetChild(3).GetComponent<Text>().text);
+        Assert.Equal(string.Empty, PlayerPrefs.GetString("Mute"));
         Emit(peer, "Chat", "uid", "9", "rank", "1", "title", "partner", "name", "bob", "message", "emoji:samwoo!2", "channel", "all");
         Until(() => GameObject.Find("line3") != null);
         GameObject emoji = GameObject.Find("line3").transform.GetChild(4).GetChild(0).gameObject;
