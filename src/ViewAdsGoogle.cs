@@ -56,6 +56,11 @@ public class ViewAdsGoogle : MonoBehaviour
         yield return www;
         Alert.instance.SwitchLoading();
 
+        if (!www.text.StartsWith("{"))
+        {
+            Alert.instance.ShowAlert("ผิดพลาด", "ไม่ได้รับแต้ม");
+            yield break;
+        }
         GoogleAdsState data = new GoogleAdsState();
         data = JsonUtility.FromJson<GoogleAdsState>(www.text);
 
@@ -68,9 +73,9 @@ public class ViewAdsGoogle : MonoBehaviour
         if (data.result == "pass")
         {
             Alert.instance.ShowAlert("สำเร็จ", "ได้รับแต้มเพิ่ม");
-            // The cooldown restarts only after a successful reward.
+            // The cooldown restarts only after a successful reward; the next ad may have loaded already.
             coolDown = adsCooldownTime;
-            canView = false;
+            canView = interstitial.IsLoaded() && UserData.instance.todayView;
         }
         else
         {
@@ -80,7 +85,11 @@ public class ViewAdsGoogle : MonoBehaviour
 
     public void AdsInitailize()
     {
-        // Each call creates a new interstitial and attaches the handlers to that new instance.
+        // Each call destroys the shown interstitial, creates a new one and attaches the handlers to it.
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
+        }
         interstitial = new InterstitialAd(adUnitId);
 
         interstitial.OnAdLoaded += HandleInterstitialLoaded;

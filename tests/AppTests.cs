@@ -242,6 +242,7 @@ public class AppTests : Stage
     [Fact]
     public void InterstitialGivesPointsThenCoolsDown()
     {
+        string reward = server.replies["google_ads"];
         App();
         string screen = Do("ViewAdsGoogle.ViewAdsGoogleNow");
         Assert.NotEqual(0, Asked("google_ads"));
@@ -254,6 +255,13 @@ public class AppTests : Stage
         server.replies["google_ads"] = "{\"result\":\"fail\",\"point\":126.0,\"today_google_ads\":38}";
         Assert.Contains("alertPanel/detail text: ไม่ได้รับแต้ม", Do("ViewAdsGoogle.ViewAdsGoogleNow"));
         Assert.Contains("googleAdsButton enabled: True", Do("wait 2"));
+
+        server.replies["google_ads"] = string.Empty;
+        Assert.Contains("+ Alert/alertPanel", Do("Alert.CloseAlert", "ViewAdsGoogle.ViewAdsGoogleNow"));
+        // A reward reply that comes after the next ad has loaded.
+        server.replies["google_ads"] = reward;
+        Do("ViewAdsGoogle.ViewAdsGoogleNow", "ViewAdsGoogle.GetPointGoogleAds");
+        Assert.Contains("googleAdsButton enabled: True", Do("wait 31"));
     }
 
     [Fact]

@@ -88,5 +88,12 @@ namespace GoogleMobileAds.Api
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }
+
+        public void Destroy()
+        {
+            loaded = false;
+            OnAdLoaded = null;
+            OnAdClosed = null;
+        }
     }
 }
