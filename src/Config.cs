@@ -18,10 +18,16 @@ public class Config : MonoBehaviour
 
         print(www.text);
 
+        // A failed request or a reply that is not JSON leaves nothing to read: the fix panel says so.
+        if (!www.text.StartsWith("{"))
+            {
+            GUI.instance.configPanel.SetActive(false);
+            GUI.instance.FixShow("เชื่อมต่อเซิร์ฟเวอร์ไม่ได้");
+            yield break;
+            }
+
         // Setting
         ConfigData myObject = new ConfigData();
-        // The fields are read straight after parsing, so an empty or non-JSON reply leaves nothing
-        // usable and the comparisons below cannot pass.
         myObject = JsonUtility.FromJson<ConfigData>(www.text);
 
         // Any difference counts as outdated, including a server version older than the build, so

@@ -28,10 +28,13 @@ public class DeleteAccount : MonoBehaviour
             {
             Alert.instance.ShowAlert("ผิดพลาด", "คุณใส่รหัสผ่านผิด");
             }
+        else if (www.text == string.Empty)
+            {
+            Alert.instance.ShowAlert("ผิดพลาด", "ลบบัญชีไม่สำเร็จ");
+            }
         else
             {
-            // Any reply other than "wrong_password", including an empty or failed one, clears all
-            // saved prefs and quits.
+            // Any other reply clears all saved prefs and quits; a failed request leaves them.
             PlayerPrefs.DeleteAll();
             Application.Quit();
             }

@@ -109,10 +109,15 @@ public class Login : MonoBehaviour
         yield return www;
         Alert.instance.SwitchLoading();
 
-        // Only these two strings count as failure; any other reply is parsed as account JSON.
+        // These two strings are a wrong login; any other reply that is not JSON, a failed request
+        // among them, is a failure.
         if (www.text == "email_not_find" || www.text == "wrong_password")
             {
             alertText.text = "อีเมล์หรือรหัสผ่านไม่ถูกต้อง";
+            }
+        else if (!www.text.StartsWith("{"))
+            {
+            alertText.text = "เข้าสู่ระบบไม่สำเร็จ";
             }
         else
             {

@@ -38,13 +38,19 @@ public class NewPassword : MonoBehaviour
         }
 
     /// <summary>
-    /// Whatever the server replies, the success message is shown.
+    /// Any reply from the server shows the success message; a failed request shows an error instead.
     /// </summary>
     IEnumerator StartRegister(WWW www)
         {
         Alert.instance.SwitchLoading();
         yield return www;
         Alert.instance.SwitchLoading();
+
+        if (www.text == string.Empty)
+            {
+            Alert.instance.ShowAlert("ผิดพลาด", "เปลี่ยนรหัสผ่านไม่สำเร็จ");
+            yield break;
+            }
 
         // UI Change
         Alert.instance.ShowAlert("สำเร็จ", "เปลี่ยนรหัสผ่านใหม่เรียบร้อยจ้า");

@@ -129,8 +129,16 @@ public class Register : MonoBehaviour
         Alert.instance.SwitchLoading();
 
         MyData myObject = new MyData();
-        // Any reply is treated as account JSON; there is no error branch.
-        myObject = JsonUtility.FromJson<MyData>(www.text);
+        // A reply that is not account JSON, such as an error word or a failed request, stores nothing.
+        if (www.text.StartsWith("{"))
+            {
+            myObject = JsonUtility.FromJson<MyData>(www.text);
+            }
+        if (myObject.uid == 0)
+            {
+            Alert.instance.ShowAlert("ผิดพลาด", "สมัครสมาชิกไม่สำเร็จ");
+            yield break;
+            }
 
         PlayerPrefs.SetInt("UID", myObject.uid);
         PlayerPrefs.SetString("EMAIL", myObject.email);

@@ -74,6 +74,11 @@ public class UserData : MonoBehaviour
         Alert.instance.SwitchLoading();
 
         print(www.text);
+        if (!www.text.StartsWith("{"))
+        {
+            Alert.instance.ShowAlert("ผิดพลาด", "โหลดข้อมูลไม่สำเร็จ");
+            yield break;
+        }
         UserDataDetail mData = new UserDataDetail();
         // JsonUtility fills only the fields whose names match, and absent fields keep their
         // defaults, so a missing number reads as 0.

@@ -186,8 +186,8 @@ public class ViewAds : MonoBehaviour
         yield return www;
         Alert.instance.SwitchLoading();
 
-        // Every reply except "fail" is parsed as user JSON.
-        if (www.text != "fail")
+        // A JSON reply is the user's data; "fail", a failed request or an error page gives no points.
+        if (www.text.StartsWith("{"))
         {
             UserData.instance.MyData(www.text);
             Alert.instance.ShowAlert("สำเร็จ","ได้รับแต้มเพิ่ม");

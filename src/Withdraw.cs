@@ -60,8 +60,8 @@ public class Withdraw : MonoBehaviour
         Alert.instance.SwitchLoading();
 
         GUI.instance.ConfirmButton();
-        // Only the exact reply "error" counts as a failure.
-        if (www.text != "error")
+        // The reply "error" and a failed request count as a failure.
+        if (www.text != "error" && www.text != string.Empty)
         {
             UserData.instance.UpdateUserDataOnStart();
             GUI.instance.MenuSelect("home");

@@ -27,8 +27,8 @@ public class WithdrawItem : MonoBehaviour
 
         print(www.text);
 
-        // The server answers with fixed codes. Every reply that is not listed, including a failed
-        // request, is shown as insufficient points.
+        // The server answers with fixed codes. A failed request is shown as such, and every reply
+        // that is not listed as insufficient points.
         if (www.text == "success")
         {
             UserData.instance.UpdateUserDataOnStart();
@@ -48,6 +48,10 @@ public class WithdrawItem : MonoBehaviour
         else if(www.text == "traded")
         {
             Alert.instance.ShowAlert("ผิดพลาด", "สามารถทำรายการแลกได้รอบละ 1 ครั้งเท่านั้น");
+        }
+        else if (www.text == string.Empty)
+        {
+            Alert.instance.ShowAlert("ผิดพลาด", "ทำรายการไม่สำเร็จ");
         }
         else
         {

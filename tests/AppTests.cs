@@ -33,6 +33,9 @@ public class AppTests : Stage
         screen = App(false);
         Assert.Contains("fixAlert/fixText text: ปิดปรับปรุงชั่วคราว", screen);
         Assert.False(GUI.instance.configPanel.activeSelf || GUI.instance.startPanel.activeSelf);
+
+        server.replies["config.json"] = string.Empty;
+        Assert.Contains("fixAlert/fixText text: เชื่อมต่อเซิร์ฟเวอร์ไม่ได้", App(false));
     }
 
     [Fact]
@@ -49,13 +52,14 @@ public class AppTests : Stage
     }
 
     [Theory]
-    [InlineData("email_not_find")]
-    [InlineData("wrong_password")]
-    public void WrongLoginKeepsTheFormWithAnAlert(string reply)
+    [InlineData("email_not_find", "อีเมล์หรือรหัสผ่านไม่ถูกต้อง")]
+    [InlineData("wrong_password", "อีเมล์หรือรหัสผ่านไม่ถูกต้อง")]
+    [InlineData("", "เข้าสู่ระบบไม่สำเร็จ")]
+    public void WrongLoginKeepsTheFormWithAnAlert(string reply, string message)
     {
         server.replies["login.php"] = reply;
         App(false);
-        Assert.Contains("loginPanel/alertText text: อีเมล์หรือรหัสผ่านไม่ถูกต้อง", Do("Login.LoginButton"));
+        Assert.Contains("loginPanel/alertText text: " + message, Do("Login.LoginButton"));
         Assert.Equal(string.Empty, PlayerPrefs.GetString("TOKEN"));
         Assert.Contains("loginPanel/alertText text: \n", Do("Login.ClearAlert").Replace("\r", ""));
     }
@@ -134,6 +138,10 @@ public class AppTests : Stage
             "Register.passInput = secret1", "Register.pass2Input = secret1", "Register.CheckPassword");
         Assert.EndsWith("type=email_validate&email=new%40example.com", server.requests.Last().path);
         Assert.Contains("submitButton enabled: True", Do("Register.CheckAllPassRegis"));
+        string account = server.replies["register.php"];
+        server.replies["register.php"] = "duplicate";
+        Assert.Contains("alertPanel/detail text: สมัครสมาชิกไม่สำเร็จ", Do("Register.RegisterNow"));
+        server.replies["register.php"] = account;
         string screen = Do("Register.RegisterNow");
         Assert.Equal("new@example.com secret1 " + SystemInfo.deviceUniqueIdentifier, string.Join(" ", new[] { "email", "password", "unique" }.Select(k => Sent("register.php")[k])));
         Assert.Equal(string.Empty, Sent("register.php")["upline"]);
@@ -169,6 +177,9 @@ public class AppTests : Stage
         Assert.Equal(new object[] { "uid7", "normal_user", 5, 1 }, new object[] { UserData.instance.username, UserData.instance.userState, ViewAds.instance.countDownTime, UserData.instance.currentTrade });
         Assert.True(GUI.instance.chatMenuButton.activeSelf);
         Assert.False(Settings.instance.walletShow.gameObject.activeSelf);
+
+        server.replies["start.php"] = string.Empty;
+        Assert.Contains("alertPanel/detail text: โหลดข้อมูลไม่สำเร็จ", App());
     }
 
     [Fact]
@@ -381,7 +392,7 @@ public class AppTests : Stage
     [InlineData("not_in_time", "ไม่อยู่ในช่วงเวลาการแลกเปลี่ยน")]
     [InlineData("cant_trade", "ไม่สามารถเทรดได้เนื่องจาก\nคุณเทรดมากกว่าจำนวนเทรดที่เหลือในรอบนี้")]
     [InlineData("traded", "สามารถทำรายการแลกได้รอบละ 1 ครั้งเท่านั้น")]
-    [InlineData("", "แต้มของคุณไม่เพียงพอ")]
+    [InlineData("no_point", "แต้มของคุณไม่เพียงพอ")]
     public void RedeemRefusals(string reply, string message)
     {
         server.replies["request_withdraw.php"] = reply;
@@ -408,10 +419,12 @@ public class AppTests : Stage
         Assert.Contains("alertPanel/detail text: ยกเลิกรายการขอของคุณแล้ว", screen);
     }
 
-    [Fact]
-    public void RefusedCancelStaysOnTheList()
+    [Theory]
+    [InlineData("error")]
+    [InlineData("")]
+    public void RefusedCancelStaysOnTheList(string reply)
     {
-        server.replies["cancel_item_withdraw"] = "error";
+        server.replies["cancel_item_withdraw"] = reply;
         App();
         string screen = Do("GUI.MenuSelect my_withdraw", "43/CancelWithdraw.CancelWindow", "Withdraw.CancelItemId");
         Assert.Contains("alertPanel/detail text: ไม่สามารถยกเลิกรายการได้", screen);
@@ -470,6 +483,9 @@ public class AppTests : Stage
         Assert.Contains("confirm/label text: รหัสผ่านใหม่ไม่ตรงกัน", Do("NewPassword.pass1 = abcdef", "NewPassword.pass2 = abcdeg", "NewPassword.ChkPassword"));
         Assert.Contains("confirm/label text: ต้องมีความยาวอย่างน้อย 6 ตัวอักษร", Do("NewPassword.pass1 = abc", "NewPassword.pass2 = abc", "NewPassword.ChkPassword"));
         Assert.Contains("confirm enabled: True", Do("NewPassword.pass1 = abcdef", "NewPassword.pass2 = abcdef", "NewPassword.ChkPassword"));
+        server.replies["new_password"] = string.Empty;
+        Assert.Contains("alertPanel/detail text: เปลี่ยนรหัสผ่านไม่สำเร็จ", Do("NewPassword.CreateNewPassword"));
+        server.replies["new_password"] = "pass";
         string screen = Do("NewPassword.CreateNewPassword");
         Assert.Equal("abcdef", Sent("new_password")["newPassword"]);
         Assert.Contains("alertPanel/detail text: เปลี่ยนรหัสผ่านใหม่เรียบร้อยจ้า", screen);
@@ -482,6 +498,8 @@ public class AppTests : Stage
         server.replies["delete_account"] = "wrong_password";
         App();
         Assert.Contains("alertPanel/detail text: คุณใส่รหัสผ่านผิด", Do("GUI.MenuSelect settings", "DeleteAccount.password = nope", "DeleteAccount.Delete"));
+        server.replies["delete_account"] = string.Empty;
+        Assert.Contains("alertPanel/detail text: ลบบัญชีไม่สำเร็จ", Do("DeleteAccount.Delete"));
         Assert.Equal(7, PlayerPrefs.GetInt("UID"));
         server.replies["delete_account"] = "pass";
         Assert.Contains("* quit", Do("DeleteAccount.password = secret1", "DeleteAccount.Delete"));
