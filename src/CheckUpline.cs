@@ -54,7 +54,7 @@ public class CheckUpline : MonoBehaviour {
 		GUI.instance.registerPanel.SetActive (!GUI.instance.registerPanel.activeSelf);
 		GUI.instance.chkUplinePanel.SetActive (!GUI.instance.chkUplinePanel.activeSelf);
 		Register.instance.upline = inviteUsername.text;
-		if (Register.instance.upline!=null) {
+		if (Register.instance.upline!=string.Empty) {
 			Register.instance.alertText.text = "ไอดีผู้ชวนคุณคือ " + Register.instance.upline;
 		} else {
 			Register.instance.alertText.text = string.Empty;
